@@ -1,7 +1,6 @@
 namespace CynoBex
 {
     using Microsoft.Samples.Printing.PrinterExtension.Types;
-    using Microsoft.Samples.Printing.PrintSchema;
     using CynoBex.Properties;
     using System.Windows;
     using System.Windows.Controls;

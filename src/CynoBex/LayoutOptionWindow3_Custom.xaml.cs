@@ -1,6 +1,5 @@
 namespace CynoBex
 {
-    using Microsoft.Samples.Printing.PrintSchema;
     using System.Windows;
 
     public partial class LayoutOptionWindow3_Custom : MyWindow

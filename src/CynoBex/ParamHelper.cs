@@ -69,7 +69,7 @@ namespace CynoBex
         private void SetComboBox(WindowNum windowNum, bool isValueOnly)
         {
             ComboNum cNum;
-            for (cNum = ComboNum.PageMediaSize; cNum < ComboNum.ComboCount; cNum++)
+            for (cNum = ComboNum.PageMediaSize; cNum < ComboNum.Count; cNum++)
             {
                 if (ErrorCheck.ObjectCheck.IsFind(cNum, windowNum) == false) continue;
                 if (ErrorCheck.ObjectCheck.IsFeatureExist<ComboNum>(cNum, PrintHelper) == false) continue;
@@ -79,7 +79,7 @@ namespace CynoBex
                 {
                     box.Tag = cNum;
                     string[] index = PrintHelper.GetOptionInfoVelrotro(text, strIndex);  // id in PT
-                    string[] name = PrintHelper.GetOptionInfo(text, strDisplayName); // name displayed in list
+                    string[] name = PrintHelper.GetOptionInfoVelrotro(text, strDisplayName); // name displayed in list
                     string[] optionName = PrintHelper.GetOptionInfoVelrotro(text);        // comboBoxItem name
                     bool[] constrainedList = PrintHelper.GetOptionConstraintsVelrotro(text);
                     ComboBoxAdd(box, index, name, optionName, constrainedList);
@@ -96,7 +96,7 @@ namespace CynoBex
         private void SetCheckBox(WindowNum windowNum)
         {
             CheckNum cNum;
-            for (cNum = CheckNum.DocumentCollate; cNum < CheckNum.CheckCount; cNum++)
+            for (cNum = CheckNum.DocumentCollate; cNum < CheckNum.Count; cNum++)
             {
                 if (ErrorCheck.ObjectCheck.IsFind(cNum, windowNum) == false) continue;
                 if (ErrorCheck.ObjectCheck.IsFeatureExist<CheckNum>(cNum, PrintHelper) == false) continue;
@@ -127,14 +127,14 @@ namespace CynoBex
         private void SetRadioButton(WindowNum windowNum)
         {
             RadioNum rNum;
-            for (rNum = RadioNum.PageOrientation; rNum < RadioNum.RadioCount; rNum++)
+            for (rNum = RadioNum.PageOrientation; rNum < RadioNum.Count; rNum++)
             {
                 if (ErrorCheck.ObjectCheck.IsFind(rNum, windowNum) == false) continue;
                 if (ErrorCheck.ObjectCheck.IsFeatureExist<RadioNum>(rNum, PrintHelper) == false) continue;
                 string text = MyCast.ToStr(rNum);
                 StackPanel stackPanel = (StackPanel)this.m_Window.FindName(UINames.RadioButton(text));
                 string[] index = PrintHelper.GetOptionInfoVelrotro(text, strIndex);         // index
-                string[] name = PrintHelper.GetOptionInfo(text, strDisplayName);       // name displayed in list
+                string[] name = PrintHelper.GetOptionInfoVelrotro(text, strDisplayName);       // name displayed in list
                 string[] optionName = PrintHelper.GetOptionInfoVelrotro(text);              // stackpanel name
                 bool[] constrainedList = PrintHelper.GetOptionConstraintsVelrotro(text);
                 PopulateRadioButton(stackPanel, index, name, optionName, this.m_SetData.ToString(rNum),
@@ -153,7 +153,7 @@ namespace CynoBex
         private void SetTextBox(WindowNum windowNum)
         {
             TextNum tNum;
-            for (tNum = TextNum.JobBindAllDocumentsGutter; tNum < TextNum.TextCount; tNum++)
+            for (tNum = TextNum.JobBindAllDocumentsGutter; tNum < TextNum.Count; tNum++)
             {
                 if (ErrorCheck.ObjectCheck.IsFind(tNum, windowNum) == false) continue;
                 if (ErrorCheck.ObjectCheck.IsParameterExist<TextNum>(tNum, PrintHelper) == false) continue;
@@ -597,7 +597,7 @@ namespace CynoBex
             // Only the settings shown on the current window or tab are copied from the standard
             // preset; TabIndex -1 restores only the paper size.
             SettingData Standerd = this.SetTable.StanderdSetting;
-            if (this.m_Window.windowNum == WindowNum.Normal && TabIndex == 0)
+            if (this.m_Window.windowNum == WindowNum.PrintPreferenceWindow && TabIndex == 0)
             {
                 #region Layout
 
@@ -632,7 +632,7 @@ namespace CynoBex
                 Standerd.Copy(this.m_SetData, RadioNum.PageOutputColor);
                 Standerd.Copy(this.m_SetData, ComboNum.JobTonerSave);
                 #endregion
-            } else if (this.m_Window.windowNum == WindowNum.Normal && TabIndex == 1)
+            } else if (this.m_Window.windowNum == WindowNum.PrintPreferenceWindow && TabIndex == 1)
             {
                 #region Finish
                 Standerd.Copy(this.m_SetData, RadioNum.PageQuality);
@@ -640,7 +640,7 @@ namespace CynoBex
                 Standerd.Copy(this.m_SetData, TextNum.JobCopiesAllDocuments);
                 Standerd.Copy(this.m_SetData, CheckNum.DocumentCollate);
                 #endregion
-            } else if (this.m_Window.windowNum == WindowNum.Normal && TabIndex == -1)
+            } else if (this.m_Window.windowNum == WindowNum.PrintPreferenceWindow && TabIndex == -1)
             {
                 #region change Papersize
                 Standerd.Copy(this.m_SetData, ComboNum.PageMediaSize);

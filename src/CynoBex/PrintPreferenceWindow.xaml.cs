@@ -15,8 +15,6 @@ using System.ComponentModel;
 using Microsoft.Samples.Printers.Extensions;
 using Microsoft.Samples.Printing.PrinterExtension;
 using Microsoft.Samples.Printing.PrinterExtension.Helpers;
-using Microsoft.Samples.Printing.PrinterExtension.Interop;
-using Microsoft.Samples.Printing.PrinterExtension.Models.Schema;
 using Microsoft.Samples.Printing.PrinterExtension.Types;
 
 

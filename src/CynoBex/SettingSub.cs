@@ -2,7 +2,6 @@ using System.Windows;
 using System.Windows.Controls;
 using System;
 using System.Printing;
-using XPS;
 
 namespace CynoBex
 {
@@ -127,22 +126,22 @@ namespace CynoBex
 
             // Each loop starts at the first member and stops at Num, so an enum member placed
             // before that start or after Num is left out of the comparison.
-            for (ComboNum text = ComboNum.PageMediaSize; text < ComboNum.Num; text++)
+            for (ComboNum text = ComboNum.PageMediaSize; text < ComboNum.Count; text++)
             {
                 if (dataA.ToString(text) != dataB.ToString(text)) { return false; }
             }
 
-            for (CheckNum text = CheckNum.DocumentCollate; text < CheckNum.Num; text++)
+            for (CheckNum text = CheckNum.DocumentCollate; text < CheckNum.Count; text++)
             {
                 if (dataA.ToBool(text) != dataB.ToBool(text)) { return false; }
             }
 
-            for (TextNum text = TextNum.JobBindAllDocumentsGutter; text < TextNum.Num; text++)
+            for (TextNum text = TextNum.JobBindAllDocumentsGutter; text < TextNum.Count; text++)
             {
                 if (dataA.ToString(text) != dataB.ToString(text)) { return false; }
             }
 
-            for (RadioNum text = RadioNum.PageOrientation; text < RadioNum.Num; text++)
+            for (RadioNum text = RadioNum.PageOrientation; text < RadioNum.Count; text++)
             {
                 if (dataA.ToString(text) != dataB.ToString(text)) { return false; }
             }

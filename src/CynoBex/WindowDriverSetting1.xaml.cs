@@ -1,5 +1,4 @@
 using Microsoft.Samples.Printing.PrinterExtension.Types;
-using Microsoft.Samples.Printing.PrintSchema;
 using CynoBex.Properties;
 using System.Windows;
 using System.Windows.Controls;

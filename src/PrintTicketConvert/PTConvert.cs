@@ -136,22 +136,22 @@ namespace PrintTicketConvert
 
             // Each loop relies on its enum values being contiguous from the first member up to
             // "end"; a member added after "end" is never sent.
-            for (CynoBex.ComboNum combo = CynoBex.ComboNum.PageMediaSize; combo < CynoBex.ComboNum.end; ++combo)
+            for (CynoBex.ComboNum combo = CynoBex.ComboNum.PageMediaSize; combo < CynoBex.ComboNum.Count; ++combo)
             {
                 printHelper.SetFeatureOptionVelrotro(CynoBex.MyCast.ToStr(combo), data.ToString(combo));
             }
 
-            for (CynoBex.CheckNum check = CynoBex.CheckNum.DocumentCollate; check < CynoBex.CheckNum.end; ++check)
+            for (CynoBex.CheckNum check = CynoBex.CheckNum.DocumentCollate; check < CynoBex.CheckNum.Count; ++check)
             {
                 printHelper.SetFeatureOptionVelrotro(CynoBex.MyCast.ToStr(check), data.ToString(check));
             }
 
-            for (CynoBex.RadioNum radio = CynoBex.RadioNum.PageOrientation; radio < CynoBex.RadioNum.end; ++radio)
+            for (CynoBex.RadioNum radio = CynoBex.RadioNum.PageOrientation; radio < CynoBex.RadioNum.Count; ++radio)
             {
                 printHelper.SetFeatureOptionVelrotro(CynoBex.MyCast.ToStr(radio), data.ToString(radio));
             }
 
-            for (CynoBex.TextNum text = CynoBex.TextNum.JobBindAllDocumentsGutter; text < CynoBex.TextNum.end; ++text)
+            for (CynoBex.TextNum text = CynoBex.TextNum.JobBindAllDocumentsGutter; text < CynoBex.TextNum.Count; ++text)
             {
                 // Text settings are parameters, not features, so they use the parameter setter.
                 printHelper.SetParameterOptionVelrotro(CynoBex.MyCast.ToStr(text), data.ToString(text));
@@ -167,25 +167,25 @@ namespace PrintTicketConvert
             // Reads the current ticket in the same group order SaveToPT writes it.
             CynoBex.SettingData settingData = new CynoBex.SettingData();
             // ComboBox
-            for (CynoBex.ComboNum combo = CynoBex.ComboNum.PageMediaSize; combo < CynoBex.ComboNum.end; ++combo)
+            for (CynoBex.ComboNum combo = CynoBex.ComboNum.PageMediaSize; combo < CynoBex.ComboNum.Count; ++combo)
             {
                 settingData.SetString(combo, printHelper.GetSelectedOptionIndexVelrotro(CynoBex.MyCast.ToStr(combo)));
             }
 
             // CheckBox
-            for (CynoBex.CheckNum check = CynoBex.CheckNum.DocumentCollate; check < CynoBex.CheckNum.end; ++check)
+            for (CynoBex.CheckNum check = CynoBex.CheckNum.DocumentCollate; check < CynoBex.CheckNum.Count; ++check)
             {
                 settingData.SetString(check, printHelper.GetSelectedOptionIndexVelrotro(CynoBex.MyCast.ToStr(check)));
             }
 
             // Radio
-            for (CynoBex.RadioNum radio = CynoBex.RadioNum.PageOrientation; radio < CynoBex.RadioNum.end; ++radio)
+            for (CynoBex.RadioNum radio = CynoBex.RadioNum.PageOrientation; radio < CynoBex.RadioNum.Count; ++radio)
             {
                 settingData.SetString(radio, printHelper.GetSelectedOptionIndexVelrotro(CynoBex.MyCast.ToStr(radio)));
             }
 
             // TextBox
-            for (CynoBex.TextNum text = CynoBex.TextNum.JobBindAllDocumentsGutter; text < CynoBex.TextNum.end; ++text)
+            for (CynoBex.TextNum text = CynoBex.TextNum.JobBindAllDocumentsGutter; text < CynoBex.TextNum.Count; ++text)
             {
                 settingData.SetString(text, printHelper.GetParameterInfoVelrotroTicket(CynoBex.MyCast.ToStr(text)));
             }
