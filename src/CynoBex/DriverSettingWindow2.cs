@@ -17,22 +17,13 @@ namespace CynoBex
     /// positions 0 and 1 are the two fixed entries from the XAML; positions 2 and up mirror
     /// m_SetList from its index 1 onward, so combo index i maps to list index i - 1.
     /// </summary>
-    public class DriverSettingWindow2 : MyWindow, IComponentConnector, IStyleConnector
+    public partial class DriverSettingWindow2 : MyWindow
     {
         private ParamHelper m_ParamHelper;
         private int m_index;
         private string m_IndexName;
         private SettingList m_SetList;
-        internal System.Windows.Controls.ComboBox SettingNameCombobox;
-        internal System.Windows.Controls.ComboBoxItem Normal;
-        internal System.Windows.Controls.ComboBoxItem Current;
         private IPrinterPropertyBag m_PropertyBag;
-        internal System.Windows.Controls.Button SettingImportButton;
-        internal System.Windows.Controls.Button SettingExportButton;
-        internal System.Windows.Controls.Button SettingDeleteButton;
-        internal HelpButton HelpDriverSettings;
-        internal System.Windows.Controls.Button CloseButton;
-        private bool _contentLoaded;
 
         /// <summary>
         /// Set when the set that was selected on opening gets deleted, so the caller can tell its
@@ -284,95 +275,6 @@ namespace CynoBex
                 combobox.Items.Add(newItem);
             }
             this.SettingNameCombobox.SelectedIndex = this.m_index;
-        }
-
-        [DebuggerNonUserCode, GeneratedCode("PresentationBuildTasks", "4.0.0.0")]
-        public void InitializeComponent()
-        {
-            if (!this._contentLoaded)
-            {
-                this._contentLoaded = true;
-                Uri resourceLocator = new Uri("/TorvaLia;component/driversettingwindow2.xaml", UriKind.Relative);
-                Application.LoadComponent(this, resourceLocator);
-            }
-        }
-
-        [DebuggerNonUserCode, EditorBrowsable(EditorBrowsableState.Never), GeneratedCode("PresentationBuildTasks", "4.0.0.0")]
-        void IComponentConnector.Connect(int connectionId, object target)
-        {
-            switch (connectionId)
-            {
-                case 3:
-                    this.SettingNameCombobox = (System.Windows.Controls.ComboBox)target;
-                    this.SettingNameCombobox.SelectionChanged += new SelectionChangedEventHandler(this.SettingNameCombobox_SelectionChanged);
-                    this.SettingNameCombobox.Loaded += new RoutedEventHandler(this.SettingNameCombobox_Loaded);
-                    return;
-
-                case 4:
-                    this.Normal = (System.Windows.Controls.ComboBoxItem)target;
-                    return;
-
-                case 5:
-                    this.Current = (System.Windows.Controls.ComboBoxItem)target;
-                    return;
-
-                case 6:
-                    this.SettingImportButton = (System.Windows.Controls.Button)target;
-                    this.SettingImportButton.Click += new RoutedEventHandler(this.SettingImportButton_Click);
-                    return;
-
-                case 7:
-                    this.SettingExportButton = (System.Windows.Controls.Button)target;
-                    this.SettingExportButton.Click += new RoutedEventHandler(this.SettingExportButton_Click);
-                    return;
-
-                case 8:
-                    this.SettingDeleteButton = (System.Windows.Controls.Button)target;
-                    this.SettingDeleteButton.Click += new RoutedEventHandler(this.SettingDeleteButton_Click);
-                    return;
-
-                case 9:
-                    this.HelpDriverSettings = (HelpButton)target;
-                    return;
-
-                case 10:
-                    this.CloseButton = (System.Windows.Controls.Button)target;
-                    this.CloseButton.Click += new RoutedEventHandler(this.CancelButton_Click);
-                    return;
-            }
-            this._contentLoaded = true;
-        }
-
-        [DebuggerNonUserCode, GeneratedCode("PresentationBuildTasks", "4.0.0.0"), EditorBrowsable(EditorBrowsableState.Never)]
-        void IStyleConnector.Connect(int connectionId, object target)
-        {
-            switch (connectionId)
-            {
-                case 1:
-                {
-                    EventSetter e1 = new EventSetter();
-                    e1.Event = UIElement.MouseRightButtonUpEvent;
-                    e1.Handler = new MouseButtonEventHandler(this.Object_ButtonUp);
-                    ((Style)target).Setters.Add(e1);
-                    e1 = new EventSetter();
-                    e1.Event = UIElement.KeyDownEvent;
-                    e1.Handler = new KeyEventHandler(this.Object_KeyDown);
-                    ((Style)target).Setters.Add(e1);
-                    break;
-                }
-                case 2:
-                {
-                    EventSetter e2 = new EventSetter();
-                    e2.Event = UIElement.MouseRightButtonUpEvent;
-                    e2.Handler = new MouseButtonEventHandler(this.Object_ButtonUp);
-                    ((Style)target).Setters.Add(e2);
-                    e2 = new EventSetter();
-                    e2.Event = UIElement.KeyDownEvent;
-                    e2.Handler = new KeyEventHandler(this.Object_KeyDown);
-                    ((Style)target).Setters.Add(e2);
-                    break;
-                }
-            }
         }
     }
 }
