@@ -109,12 +109,12 @@ namespace CynoBex
 
             ImageCanvas2.Init(queueProperties, PageInputBinBox, m_DriverName);
 
-            // IsA3Printer returns a string, and only the exact text "True" counts. Despite its
-            // name, m_A4Printer is set from this A3 check.
+            // IsA3Printer returns a string, and only the exact text "True" counts. A printer
+            // that is not A3-capable is an A4 printer.
             if (QueuePB.IsA3Printer(queueProperties) == "True")
-                m_A4Printer = true;
-            else
                 m_A4Printer = false;
+            else
+                m_A4Printer = true;
 
             m_SetList.SetDefaultSetting(printeHelper, q);
             m_SetTable.SetParam(m_SetList, queueProperties, m_DriverName);
@@ -949,7 +949,7 @@ namespace CynoBex
 
 
         /// <summary>
-        /// Only on A3-capable printers, and only while m_A4Control is true, is fit-to-page forced
+        /// Only on A4 printers, and only while m_A4Control is true, is fit-to-page forced
         /// for paper wider than 216 * 1000 in GetPaperSizeOri units. Narrower paper drops the
         /// indeterminate state.
         /// </summary>

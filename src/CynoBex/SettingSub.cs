@@ -124,8 +124,8 @@ namespace CynoBex
             if (dataA == null) return false;
             if (dataB == null) return false;
 
-            // Each loop starts at the first member and stops at Num, so an enum member placed
-            // before that start or after Num is left out of the comparison.
+            // Each loop starts at the first member and stops at Count, so an enum member placed
+            // before that start or after Count is left out of the comparison.
             for (ComboNum text = ComboNum.PageMediaSize; text < ComboNum.Count; text++)
             {
                 if (dataA.ToString(text) != dataB.ToString(text)) { return false; }

@@ -135,7 +135,7 @@ namespace PrintTicketConvert
 
 
             // Each loop relies on its enum values being contiguous from the first member up to
-            // "end"; a member added after "end" is never sent.
+            // Count; a member added after Count is never sent.
             for (CynoBex.ComboNum combo = CynoBex.ComboNum.PageMediaSize; combo < CynoBex.ComboNum.Count; ++combo)
             {
                 printHelper.SetFeatureOptionVelrotro(CynoBex.MyCast.ToStr(combo), data.ToString(combo));
