@@ -669,15 +669,15 @@ namespace CynoBex
                 Standerd.Copy(this.m_SetData, TextNum.PageWatermarkTextText);
                 Standerd.Copy(this.m_SetData, CheckNum.PageWatermarkFirstPageOnly);
                 ListBox List = (this.m_Window as WatermarksWindow).PageWatermarkTextTextBox;
+                String value = this.m_SetData.ToString(TextNum.PageWatermarkTextText);
                 List.SelectedIndex = 0;
                 int count = List.Items.Count;
-                String value = this.m_SetData.ToString(TextNum.PageWatermarkTextText);
-                // The list entry matching the stored watermark text is selected one position
-                // further down, at i for the item at i - 1; with no match the first entry stays
-                // selected.
+                // The text is read before the selection changes, because selecting an entry
+                // overwrites it. The entry whose text matches is selected; with no match the
+                // first entry stays selected.
                 for (int i = 1; i < count; i++)
                 {
-                    if (value == (List.Items[i - 1] as ListBoxItem).Content.ToString())
+                    if (value == (List.Items[i] as ListBoxItem).Content.ToString())
                     {
                         List.SelectedIndex = i;
                         break;
