@@ -4,6 +4,7 @@ using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.IO;
+using System.Security;
 using System.Text;
 using System.Xml;
 using System.Xml.Linq;
@@ -266,9 +267,7 @@ namespace PrintTicketConvert
 
                 replaceName.Append(@"<Extension>");
                 replaceName.Append(@"<SettingName>");
-                // The name is appended without escaping, so Parse reads back the text that
-                // follows.
-                replaceName.Append(settingData.Name);
+                replaceName.Append(SecurityElement.Escape(settingData.Name));
                 replaceName.Append(@"</SettingName>");
                 replaceName.Append(@"</Extension>");
 
@@ -418,8 +417,7 @@ namespace PrintTicketConvert
                                         outputData.Append(" ");
                                         outputData.Append(reader.Name);
                                         outputData.Append("=\"");
-                                        // Attribute values and text are written back unescaped.
-                                        outputData.Append(reader.Value);
+                                        outputData.Append(SecurityElement.Escape(reader.Value));
                                         outputData.Append("\"");
                                     } while (reader.MoveToNextAttribute());
                                 }
@@ -458,7 +456,7 @@ namespace PrintTicketConvert
                         case XmlNodeType.Text:
                             if (startFlg > 0)
                             {
-                                outputData.Append(reader.Value);
+                                outputData.Append(SecurityElement.Escape(reader.Value));
                             }
                             break;
                     }
@@ -551,7 +549,7 @@ namespace PrintTicketConvert
                                         outputData.Append(" ");
                                         outputData.Append(reader.Name);
                                         outputData.Append("=\"");
-                                        outputData.Append(reader.Value);
+                                        outputData.Append(SecurityElement.Escape(reader.Value));
                                         outputData.Append("\"");
                                     } while (reader.MoveToNextAttribute());
                                 }
@@ -607,7 +605,7 @@ namespace PrintTicketConvert
                             }
                             else if (start)
                             {
-                                outputData.Append(reader.Value);
+                                outputData.Append(SecurityElement.Escape(reader.Value));
                             }
                             // デバイス情報記録開始
                             else if (deviceStart)

@@ -119,16 +119,18 @@ namespace CynoBex.Tests
         }
 
         [Fact]
-        public void SettingToString_WritesTicketTextBackUnescaped()
+        public void SettingToString_EscapesNameAndTicketTextSoStringToSettingReadsThemBack()
         {
             using (var printer = new SamplePrinter())
             {
                 SettingData data = PTConvert.LoadFromPT(printer.Helper);
-                data.SetString(TextNum.PageWatermarkTextText, "A&amp;B");
-                data.Name = "Escaped";
+                data.SetString(TextNum.PageWatermarkTextText, "R&D <draft>");
+                data.Name = "Travel & Home";
                 string file = PTConvert.SettingToString(printer.Helper, data, printer.Queue);
-                Assert.Contains(">A&amp;B<", file);
-                Assert.DoesNotContain("&amp;amp;", file);
+                SettingData read = PTConvert.StringToSetting(printer.Helper, file, printer.Queue);
+                Assert.Equal("Travel & Home", read.Name);
+                Assert.Equal("R&D <draft>", read.ToString(TextNum.PageWatermarkTextText));
+                Assert.True(read.IsDeviceInfo);
             }
         }
 
