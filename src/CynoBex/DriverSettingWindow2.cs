@@ -75,13 +75,12 @@ namespace CynoBex
                     if (dialog.ShowDialog() == System.Windows.Forms.DialogResult.OK)
                     {
                         Stream strFile = dialog.OpenFile();
-                        // The parsed file is written into the print ticket's stream, and
-                        // LoadFromPT below reads the settings back out of that same ticket.
-                        Stream stream2 = this.m_ParamHelper.PrintHelper.ticket.GetWriteStream();
+                        // The parsed file is written into memory first and copied into the print
+                        // ticket only once it is accepted; LoadFromPT below reads it back from there.
+                        Stream stream2 = new MemoryStream();
                         SettingList.DriverSettingData data = PrintTicketConvert.PTConvert.Parse(strFile, ref stream2, this.m_PropertyBag);
                         string settingName = data.SettingName;
-                        // Both streams are closed before the ticket is read back, so everything
-                        // written to it is in place when LoadFromPT runs.
+                        // ToArray still reads the memory stream after it is closed here.
                         stream2.Close();
                         strFile.Close();
                         // A file with no name or no data adds nothing and leaves the saved list
@@ -91,6 +90,10 @@ namespace CynoBex
                             // Strips line breaks and appends a counter so the new entry never
                             // matches an existing combo entry.
                             settingName = this.CheckSettingName(settingName);
+                            Stream ticketStream = this.m_ParamHelper.PrintHelper.ticket.GetWriteStream();
+                            byte[] ticketData = ((MemoryStream)stream2).ToArray();
+                            ticketStream.Write(ticketData, 0, ticketData.Length);
+                            ticketStream.Close();
                             this.m_ParamHelper.PrintHelper.Reset();
                             SettingData setData = PrintTicketConvert.PTConvert.LoadFromPT(this.m_ParamHelper.PrintHelper);
                             bool flag = setData.IsDeviceData(setData);
