@@ -685,8 +685,6 @@ namespace CynoBex
             }
             else if (com.SelectedIndex > 1)
             {
-                paramHelper.SetDriverSetting((com.SelectedIndex - 1), m_SetList);
-
                 SettingData loadDeviceData = SettingSub.GetSettingData(DriverSettingCombobox1.SelectedIndex, paramHelper.m_SetData, m_SetList);
 
                 SettingData multiBeforeLoadDeviceData = new SettingData();
@@ -703,6 +701,10 @@ namespace CynoBex
                         // neither branch handles, so the recursion stops there.
                         DriverSettingCombobox1.SelectedIndex = 1;
                     }
+                    else
+                    {
+                        paramHelper.SetDriverSetting((com.SelectedIndex - 1), m_SetList);
+                    }
                 }
                 else
                 {
@@ -717,6 +719,7 @@ namespace CynoBex
 
                     if (IsDriverSettingDataReflection(loadDeviceData, queueProperties) == true)
                     {
+                        paramHelper.SetDriverSetting((com.SelectedIndex - 1), m_SetList);
                         UIInit();
                         ApplyButton.IsEnabled = true;
                     }
