@@ -83,9 +83,9 @@ namespace CynoBex
         static public double ToDouble(string value)
         {
             double number = 0;
-            // This parses with the current culture, not the invariant one used by
-            // ToString(double), and anything unparsable becomes 0.
-            if (double.TryParse(value, out number))
+            // Parsed with the invariant culture that ToString(double) writes; anything
+            // unparsable becomes 0.
+            if (double.TryParse(value, System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out number))
             {
                 return number;
             }

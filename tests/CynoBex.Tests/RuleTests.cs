@@ -18,6 +18,17 @@ namespace CynoBex.Tests
             Assert.Equal(0, Cast.ToU("two"));
             Assert.Equal(0, Cast.ToDouble("two"));
             Assert.Equal("1.5", Cast.ToString(1.5));
+
+            var culture = System.Threading.Thread.CurrentThread.CurrentCulture;
+            System.Threading.Thread.CurrentThread.CurrentCulture = new System.Globalization.CultureInfo("de-DE");
+            try
+            {
+                Assert.Equal(1.5, Cast.ToDouble(Cast.ToString(1.5)));
+            }
+            finally
+            {
+                System.Threading.Thread.CurrentThread.CurrentCulture = culture;
+            }
         }
 
         [Fact]
