@@ -289,9 +289,9 @@ namespace CynoBex
                         }
                         else
                         {
-                            // "0" is used when the return table has no entry for this feature, so
-                            // the dialog shows value 0 as the new setting.
-                            param.NewSetting = "0";  // 変更しない
+                            // With no entry in the return table the feature keeps its current
+                            // setting.
+                            param.NewSetting = param.CurrentSetting;  // 変更しない
                         }
 
                         warningList.Add(param);
