@@ -27,12 +27,11 @@ namespace FontControl
                 {
                     bool syn_italic = false;
                     bool syn_bold = false;
-                    // An italic or oblique face is skipped when an upright face of the same weight
-                    // and stretch exists anywhere in the collection, not only within the same
-                    // family.
+                    // An italic or oblique face is skipped when its family has an upright face of
+                    // the same weight and stretch.
                     if (tf.Style == FontStyles.Italic || tf.Style == FontStyles.Oblique)
                     {
-                        if (searchTypeface(typefaces, FontStyles.Normal, tf.Weight, tf.Stretch))
+                        if (searchTypeface(typefaces, tf.FontFamily, FontStyles.Normal, tf.Weight, tf.Stretch))
                         {
                             continue;
                         }
@@ -40,10 +39,9 @@ namespace FontControl
                     }
                     if (tf.Weight == FontWeights.Bold)
                     {
-                        // This search passes the face's own style and weight, so it matches the
-                        // face itself and every bold face is skipped here; syn_bold is never set
-                        // to true.
-                        if (searchTypeface(typefaces, tf.Style, FontWeights.Bold, tf.Stretch))
+                        // A bold face is skipped when its family has a normal-weight face of the
+                        // same style and stretch.
+                        if (searchTypeface(typefaces, tf.FontFamily, tf.Style, FontWeights.Normal, tf.Stretch))
                         {
                             continue;
                         }
@@ -54,7 +52,7 @@ namespace FontControl
                     {
                         list.Add(new TypefaceListItem(tf));
                     }
-                    else if(!searchTypeface(typefaces, FontStyles.Normal, FontWeights.Bold, tf.Stretch)){
+                    else if(!searchTypeface(typefaces, tf.FontFamily, FontStyles.Normal, FontWeights.Bold, tf.Stretch)){
                         list.Add(new TypefaceListItem(tf));
                     }
                 }
@@ -71,10 +69,9 @@ namespace FontControl
                     if (item.Content != null)
                     {
                         // Only the previous item is compared, so a duplicate is removed only when
-                        // it sorts directly after an item with the same text. The != compares
-                        // object references, because Content is typed as object.
+                        // it sorts directly after an item with the same text.
                         if (Items.Count <= 0
-                            || (Items[Items.Count - 1] as TypefaceListItem).Content != item.Content)
+                            || !Equals((Items[Items.Count - 1] as TypefaceListItem).Content, item.Content))
                             Items.Add(item);
                     }
                 }
@@ -86,15 +83,16 @@ namespace FontControl
         /// フォントコレクションから指定のスタイルのフォントが存在するか否かを返す
         /// </summary>
         /// <param name="typefaceCollection">フォントコレクション</param>
+        /// <param name="family">検索するフォントのファミリ</param>
         /// <param name="style">検索するフォントのスタイル</param>
         /// <param name="weight">検索するフォントのウェイト</param>
         /// <param name="stretch">検索するフォントの幅</param>
         /// <returns>検索した結果</returns>
-        private static bool searchTypeface(ICollection<Typeface> typefaceCollection, FontStyle style, FontWeight weight, FontStretch stretch)
+        private static bool searchTypeface(ICollection<Typeface> typefaceCollection, FontFamily family, FontStyle style, FontWeight weight, FontStretch stretch)
         {
             foreach (Typeface tf in typefaceCollection)
             {
-                if (tf.Style == style && tf.Weight == weight && tf.Stretch == stretch)
+                if (tf.FontFamily.Equals(family) && tf.Style == style && tf.Weight == weight && tf.Stretch == stretch)
                 {
                     return true;
                 }

@@ -33,12 +33,10 @@ namespace FontControl
             string standerdFaceName = GetStanderdName(typeface.FaceNames);
             string standerdFamilyName = GetStanderdName(typeface.FontFamily.FamilyNames);
 
-            // Regular and Bold faces are listed under the family name alone. Every other face gets
-            // " " plus its face name.
+            // Regular faces are listed under the family name alone. Every other face gets " "
+            // plus its face name, so a bold face stays apart from its family's regular face.
             if (faceName == "Regular"
-                || standerdFaceName == "Regular"
-                || faceName == "Bold"
-                || standerdFaceName == "Bold")
+                || standerdFaceName == "Regular")
             {
                 _displayName = familyName;
                 UniqueName = standerdFamilyName;
