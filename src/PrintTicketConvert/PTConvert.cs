@@ -584,6 +584,9 @@ namespace PrintTicketConvert
                             // デバイス情報記録終わり
                             break;
                         case XmlNodeType.EndElement:
+                            // An empty SettingName ends without a text node, so no later text is
+                            // taken as the name.
+                            setting = false;
                             // Every end tag after the root opens is copied until Extension clears
                             // start.
                             if (start)
@@ -628,6 +631,8 @@ namespace PrintTicketConvert
             }
             catch (Exception)
             {
+                // A broken file is not taken as a preset.
+                driverSetting.IsData = false;
             }
 
             reader.Close();

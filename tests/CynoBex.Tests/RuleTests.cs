@@ -65,7 +65,7 @@ namespace CynoBex.Tests
         }
 
         [Fact]
-        public void Parse_OfAFileWithoutNameOrDeviceDataAddsNothing()
+        public void Parse_OfAFileWithoutNameOrDeviceDataOrBrokenAddsNothing()
         {
             using (var printer = new SamplePrinter())
             {
@@ -80,6 +80,10 @@ namespace CynoBex.Tests
                 SettingList.DriverSettingData noDeviceData = Parse(printer, file.Replace(" dsd:Version=\"1\"", ""));
                 Assert.Equal("Named", noDeviceData.SettingName);
                 Assert.False(noDeviceData.IsData);
+
+                SettingList.DriverSettingData broken = Parse(printer, file.Substring(0, file.IndexOf("</dsd:Settings>")));
+                Assert.Equal("Named", broken.SettingName);
+                Assert.False(broken.IsData);
 
                 Stream output = new MemoryStream();
                 Assert.Null(PTConvert.Parse(null, ref output, printer.Queue));
