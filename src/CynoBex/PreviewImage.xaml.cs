@@ -54,10 +54,12 @@ namespace CynoBex
             if(driverName.Contains("MC") || driverName.Contains("MFP"))
             {
                 SFPBack.Visibility = Visibility.Collapsed;
+                MFPBack.Visibility = Visibility.Visible;
             }
             else
             {
                 MFPBack.Visibility = Visibility.Collapsed;
+                SFPBack.Visibility = Visibility.Visible;
             }
         }
         public void Write(SettingData settingData, SettingTable settingTable)
