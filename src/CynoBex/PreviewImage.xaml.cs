@@ -246,7 +246,7 @@ namespace CynoBex
                     = d.ToU(ComboNum.JobBookletSignature);
                 // The booklet is shown sideways for portrait single booklets and for landscape
                 // two-page booklets.
-                bool booletLandscape180
+                bool bookletLandscape180
                     = (isPortrait && !twoPagesBooklet) 
                     || (!isPortrait & twoPagesBooklet);
 
@@ -268,7 +268,7 @@ namespace CynoBex
                     XCount = 2;
                     YCount = 1;
                 }
-                if(booletLandscape180)
+                if(bookletLandscape180)
                 {
                     paperSize = Utils.Swap(paperSize);
                 }
@@ -278,11 +278,11 @@ namespace CynoBex
                 double shadowWidth = Math.Max(paperSize.X, paperSize.Y) / 20;
                 
                 ui.Add(LoadImage.LoadBackForBooklet(bookletSignature
-                    , booletLandscape180
+                    , bookletLandscape180
                     , (Point)((CanvasAllSize - paperSize)/2)
                     , paperSize
                     , new Vector(0, shadowWidth)));
-                ui.Add(LoadImage.LoadCoverForBooklet(booletLandscape180
+                ui.Add(LoadImage.LoadCoverForBooklet(bookletLandscape180
                     , (Point)((CanvasAllSize - paperSize) / 2)
                     , paperSize
                     , new Vector(0, shadowWidth)));
@@ -294,7 +294,7 @@ namespace CynoBex
 
                 Vector pageWriteSize = paperSize;
 
-                if(booletLandscape180)
+                if(bookletLandscape180)
                 {
                     pageWriteSize.X -= boundWidth;
                 }
@@ -310,7 +310,7 @@ namespace CynoBex
 
                 if (isBind)
                 {
-                    if(booletLandscape180)
+                    if(bookletLandscape180)
                     {
                         ui.Add(LoadImage.LoadPosition(I_BK_MGN_V
                         , new Point(corner.X + cutSmallSize.X - boundWidth / 2, corner.Y)
@@ -839,11 +839,11 @@ namespace CynoBex
             Point cPORTRAIT;
             Point cLANDSCAPE;
             Point cROTATED;
-            Point cOVELAP;
+            Point cOVERLAP;
             cPORTRAIT = new Point();
             cLANDSCAPE = new Point();
             cROTATED = new Point();
-            cOVELAP = new Point();
+            cOVERLAP = new Point();
 
             if (IsPortrait)
             {
@@ -856,14 +856,14 @@ namespace CynoBex
                 cPORTRAIT.Y = pageSize.X;
             }
 
-            cOVELAP.X = overlapWidth * (dwPagesH - 1);
-            cOVELAP.Y = overlapWidth * (dwPagesV - 1);
+            cOVERLAP.X = overlapWidth * (dwPagesH - 1);
+            cOVERLAP.Y = overlapWidth * (dwPagesV - 1);
 
-            cLANDSCAPE.X = pageSize.X * dwPagesH - cOVELAP.X;
-            cLANDSCAPE.Y = pageSize.Y * dwPagesV - cOVELAP.Y;
+            cLANDSCAPE.X = pageSize.X * dwPagesH - cOVERLAP.X;
+            cLANDSCAPE.Y = pageSize.Y * dwPagesV - cOVERLAP.Y;
 
-            cROTATED.X = pageSize.Y * dwPagesH - cOVELAP.X;
-            cROTATED.Y = pageSize.X * dwPagesV - cOVELAP.Y;
+            cROTATED.X = pageSize.Y * dwPagesH - cOVERLAP.X;
+            cROTATED.Y = pageSize.X * dwPagesV - cOVERLAP.Y;
 
             // Example for 100 x 140 portrait, 2 x 2, no overlap: unrotated gives min(200, 200) =
             // 200, and rotated gives min(280, 142) = 142, so the result is true.

@@ -22,7 +22,7 @@ namespace CynoBex
 {
     public partial class PrintPreferenceWindow : MyWindowParent
     {
-        PrintHelperClass printeHelper;
+        PrintHelperClass printHelper;
         ParamHelper paramHelper;
         SettingData m_SetData;
         SettingList m_SetList;
@@ -84,9 +84,9 @@ namespace CynoBex
 
             this.DataContext = this;
 
-            printeHelper = new PrintHelperClass(displayedPrintTicket);
+            printHelper = new PrintHelperClass(displayedPrintTicket);
 
-            m_SetTable = new SettingTable(printeHelper);
+            m_SetTable = new SettingTable(printHelper);
             m_PB = new UserPB(userProperties);
             m_SetData = new SettingData(userProperties);
             
@@ -98,7 +98,7 @@ namespace CynoBex
             // UIInit calls use Init(true).
             paramHelper.Init(false);
 
-            m_SetList = new SettingList(printeHelper, userProperties);
+            m_SetList = new SettingList(printHelper, userProperties);
             // The queue may not be found. In that case m_DriverName stays null and is passed on as
             // null.
             PrintQueue q = SettingSub.GetQueue(pName);
@@ -116,7 +116,7 @@ namespace CynoBex
             else
                 m_A4Printer = true;
 
-            m_SetList.SetDefaultSetting(printeHelper, q);
+            m_SetList.SetDefaultSetting(printHelper, q);
             m_SetTable.SetParam(m_SetList, queueProperties, m_DriverName);
 
             this.HelpName = m_SetTable.HelpName;
@@ -234,7 +234,7 @@ namespace CynoBex
                     break;
 
                 case "DriverSetButton1":
-                    Window w6 = new DriverSettingWindow1(printeHelper, m_SetList, paramHelper.m_SetData, queueProperties);
+                    Window w6 = new DriverSettingWindow1(printHelper, m_SetList, paramHelper.m_SetData, queueProperties);
                     LoadWindow.ShowWindow(w6, this);
                     // A newly saved preset is appended last, so selecting Items.Count - 1 picks
                     // it.

@@ -149,17 +149,17 @@ namespace CynoBex
             return true;
         }
 
-        public static SettingData GetSettingData(int index, SettingData settingData, SettingList settngList)
+        public static SettingData GetSettingData(int index, SettingData settingData, SettingList settingList)
         {
             // Index 0 and index 2 both return list entry 0. Index 1 and negative indexes return
             // the given settingData. Index n greater than 1 returns entry n-1.
             if (index == 0)
             {
-                return settngList[0];
+                return settingList[0];
             }
             else if (index > 1)
             {
-                return settngList[index -1];
+                return settingList[index -1];
             }
 
             return settingData;

@@ -54,12 +54,12 @@ namespace CynoBex
         /// </summary>
         /// <param name="paramHelper">ParamHelper</param>
         /// <param name="window">MyWindowParent</param>
-        /// <param name="sBuckup">バックアップ</param>
-        public WarningSub(ParamHelper paramHelper, MyWindowParent window, string sBuckup)
+        /// <param name="backup">バックアップ</param>
+        public WarningSub(ParamHelper paramHelper, MyWindowParent window, string backup)
         {
             m_paramHelper = paramHelper;
             m_Window = window;
-            m_Backup = sBuckup;
+            m_Backup = backup;
 
             // The three settings objects come from paramHelper, so changes made here land in the
             // same data the helper writes back.
@@ -391,7 +391,7 @@ namespace CynoBex
         /// </summary>
         /// <param name="name">属性</param>
         /// <returns>チェック対象ならtrue</returns>
-        private bool checkItme(string name)
+        private bool checkItem(string name)
         {
             // Items hidden by the current mode are skipped: the page size under fit-to-page, the
             // fit size when it is off, duplex contiguity when layout type is not 0, and the cover
@@ -419,7 +419,7 @@ namespace CynoBex
         private int matchComboBox(string name, string value, ref Type type, string checkValue = null)
         {
             // 規定外の内容はチェックしない
-            if (!checkItme(name))
+            if (!checkItem(name))
             {
                 return -1;
             }

@@ -110,12 +110,12 @@ namespace CynoBex
         /// </summary>
         /// <param name="inputItem">項目</param>
         /// <param name="inputCurrentSetting">現在の設定</param>
-        /// <param name="inpuNewSetting">新しい設定</param>
-        public WarningMessege(string inputItem, string inputCurrentSetting, string inpuNewSetting)
+        /// <param name="inputNewSetting">新しい設定</param>
+        public WarningMessege(string inputItem, string inputCurrentSetting, string inputNewSetting)
         {
             Item = inputItem;
             CurrentSetting = inputCurrentSetting;
-            NewSetting = inpuNewSetting;
+            NewSetting = inputNewSetting;
         }
 
         /// <summary>

@@ -22,8 +22,8 @@ namespace CynoBex
 
         #region 既定のフォント名
 
-        const string defalutFontNameJa = "ＭＳ Ｐゴシック";
-        const string defalutFontName = "Arial";
+        const string defaultFontNameJa = "ＭＳ Ｐゴシック";
+        const string defaultFontName = "Arial";
 
         #endregion
 
@@ -41,11 +41,11 @@ namespace CynoBex
             {
                 if (System.Globalization.CultureInfo.CurrentUICulture.TwoLetterISOLanguageName == "ja")
                 {
-                    settingData.SetString(TextNum.PageWatermarkTextFontName, defalutFontNameJa);
+                    settingData.SetString(TextNum.PageWatermarkTextFontName, defaultFontNameJa);
                 }
                 else
                 {
-                    settingData.SetString(TextNum.PageWatermarkTextFontName, defalutFontName);
+                    settingData.SetString(TextNum.PageWatermarkTextFontName, defaultFontName);
                 }
             }
 
