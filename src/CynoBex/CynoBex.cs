@@ -371,9 +371,9 @@ namespace CynoBex
         private void HelpButton_Click(object sender, RoutedEventArgs e)
         {
             FrameworkElement fe = sender as FrameworkElement;
-            // If the window is not a MyWindowParent, name is null and reading HelpName throws.
-            MyWindowParent name = Window.GetWindow(fe) as MyWindowParent;
-            LoadHelp.ViewHelpBtn(fe, name.HelpName);
+            // If the window is not a MyWindowParent, window is null and reading HelpName throws.
+            MyWindowParent window = Window.GetWindow(fe) as MyWindowParent;
+            LoadHelp.ViewHelpBtn(fe, window.HelpName);
         }
     }
 }

@@ -74,15 +74,15 @@ namespace CynoBex
                     }
                     if (dialog.ShowDialog() == System.Windows.Forms.DialogResult.OK)
                     {
-                        Stream strFile = dialog.OpenFile();
+                        Stream file = dialog.OpenFile();
                         // The parsed file is written into memory first and copied into the print
                         // ticket only once it is accepted; LoadFromPT below reads it back from there.
-                        Stream stream2 = new MemoryStream();
-                        SettingList.DriverSettingData data = PrintTicketConvert.PTConvert.Parse(strFile, ref stream2, this.m_PropertyBag);
+                        Stream parsedTicket = new MemoryStream();
+                        SettingList.DriverSettingData data = PrintTicketConvert.PTConvert.Parse(file, ref parsedTicket, this.m_PropertyBag);
                         string settingName = data.SettingName;
                         // ToArray still reads the memory stream after it is closed here.
-                        stream2.Close();
-                        strFile.Close();
+                        parsedTicket.Close();
+                        file.Close();
                         // A file with no name or no data adds nothing and leaves the saved list
                         // unchanged.
                         if (!string.IsNullOrEmpty(settingName) && data.IsData)
@@ -91,7 +91,7 @@ namespace CynoBex
                             // matches an existing combo entry.
                             settingName = this.CheckSettingName(settingName);
                             Stream ticketStream = this.m_ParamHelper.PrintHelper.ticket.GetWriteStream();
-                            byte[] ticketData = ((MemoryStream)stream2).ToArray();
+                            byte[] ticketData = ((MemoryStream)parsedTicket).ToArray();
                             ticketStream.Write(ticketData, 0, ticketData.Length);
                             ticketStream.Close();
                             this.m_ParamHelper.PrintHelper.Reset();
@@ -137,22 +137,22 @@ namespace CynoBex
                 }
                 if (dialog.ShowDialog() == System.Windows.Forms.DialogResult.OK)
                 {
-                    Stream data = dialog.OpenFile();
-                    if (data != null)
+                    Stream file = dialog.OpenFile();
+                    if (file != null)
                     {
-                        SettingData nsd = SettingSub.GetSettingData(this.SettingNameCombobox.SelectedIndex, this.m_ParamHelper.m_SetData, this.m_SetList);
+                        SettingData settingData = SettingSub.GetSettingData(this.SettingNameCombobox.SelectedIndex, this.m_ParamHelper.m_SetData, this.m_SetList);
                         // The exported name is the text shown in the combo, which for the two
                         // fixed entries differs from the stored name.
-                        nsd.Name = this.SettingNameCombobox.SelectionBoxItem.ToString();
+                        settingData.Name = this.SettingNameCombobox.SelectionBoxItem.ToString();
                         // The two fixed entries get the current printer's device data added before
                         // export, so the file carries device values for them as well.
                         if ((this.SettingNameCombobox.SelectedIndex == 0) || (this.SettingNameCombobox.SelectedIndex == 1))
                         {
-                            nsd.AddNowDeviceData(nsd, this.m_PropertyBag);
+                            settingData.AddNowDeviceData(settingData, this.m_PropertyBag);
                         }
-                        string buf = PrintTicketConvert.PTConvert.SettingToString(this.m_ParamHelper.PrintHelper, nsd, this.m_PropertyBag);
-                        PrintTicketConvert.PTConvert.WriteStream(ref data, buf);
-                        data.Close();
+                        string buf = PrintTicketConvert.PTConvert.SettingToString(this.m_ParamHelper.PrintHelper, settingData, this.m_PropertyBag);
+                        PrintTicketConvert.PTConvert.WriteStream(ref file, buf);
+                        file.Close();
                     }
                 }
             }

@@ -56,7 +56,6 @@ namespace CynoBex
             // do not redraw it here.
             this.ImageCanvas.Write(settingData, settingTable);
 
-            // section2 - Help
             base.HelpName = settingTable.HelpName;
 
             JobNUpAllDocumentsContiguouslyBox.Focus();
@@ -290,11 +289,10 @@ namespace CynoBex
                 bool boolPageLayout = paramHelper.m_SetData.ToString(RadioNum.PageOrientation) == "0";
                 bool boolPortrait   = paramHelper.m_SetData.ToBool(CheckNum.PagePortraitDirection);
                 bool boolLandscape  = paramHelper.m_SetData.ToBool(CheckNum.PageLandscapeDirection);
-                // Despite the name, this is the duplex combo index, not a bool; 1 and 2 each hide
-                // one pair of binding edges.
-                int boolWing        = paramHelper.m_SetData.ToU(ComboNum.JobDuplexAllDocumentsContiguously);
+                // Duplex 1 and 2 each hide one pair of binding edges.
+                int duplex          = paramHelper.m_SetData.ToU(ComboNum.JobDuplexAllDocumentsContiguously);
 
-                int dd = 0;
+                int rotation = 0;
                 var item = this.JobBindAllDocumentsBox.Items;
 
                 // This is an XOR. Rotation flips the effective orientation, so rotated portrait
@@ -304,27 +302,27 @@ namespace CynoBex
                 {
                     if (!boolPortrait) 
                     {
-                        dd = 0;
+                        rotation = 0;
                     }else{
-                        dd = 2;
+                        rotation = 2;
                     }
                 }else{
                     if (!boolLandscape) 
                     {
-                        dd = 3;
+                        rotation = 3;
                     }else{
-                        dd = 1;
+                        rotation = 1;
                     }
                 }
 
-                // This rotates the four edge labels by dd. Item k+1 gets the string of item ((k -
-                // dd) mod 4) + 1; with dd = 1, item 2 shows item 1's string. Item 0 is assumed to
-                // be "None", and at least five items are required.
+                // This rotates the four edge labels by rotation. Item k+1 gets the string of item
+                // ((k - rotation) mod 4) + 1; with rotation = 1, item 2 shows item 1's string. Item 0
+                // is assumed to be "None", and at least five items are required.
                 string cbTag = MyCast.ToStr(ComboNum.JobBindAllDocuments);
-                (item[((dd  )%4)+1] as ComboBoxItem).Content = LoadString.LoadStr(cbTag,(item[1] as ComboBoxItem).Name);
-                (item[((dd+1)%4)+1] as ComboBoxItem).Content = LoadString.LoadStr(cbTag,(item[2] as ComboBoxItem).Name);
-                (item[((dd+2)%4)+1] as ComboBoxItem).Content = LoadString.LoadStr(cbTag,(item[3] as ComboBoxItem).Name);
-                (item[((dd+3)%4)+1] as ComboBoxItem).Content = LoadString.LoadStr(cbTag,(item[4] as ComboBoxItem).Name);
+                (item[((rotation  )%4)+1] as ComboBoxItem).Content = LoadString.LoadStr(cbTag,(item[1] as ComboBoxItem).Name);
+                (item[((rotation+1)%4)+1] as ComboBoxItem).Content = LoadString.LoadStr(cbTag,(item[2] as ComboBoxItem).Name);
+                (item[((rotation+2)%4)+1] as ComboBoxItem).Content = LoadString.LoadStr(cbTag,(item[3] as ComboBoxItem).Name);
+                (item[((rotation+3)%4)+1] as ComboBoxItem).Content = LoadString.LoadStr(cbTag,(item[4] as ComboBoxItem).Name);
 
                 // Everything is shown again first so a duplex change does not leave items hidden
                 // by an earlier call.
@@ -333,12 +331,12 @@ namespace CynoBex
                     SettingSub.ComboboxVisible(item[i] as ComboBoxItem);
                 }
 
-                if (boolWing == 1) 
+                if (duplex == 1) 
                 {
                     SettingSub.ComboboxCollapsed(item[2] as ComboBoxItem);
                     SettingSub.ComboboxCollapsed(item[4] as ComboBoxItem);
                 }
-                else if (boolWing == 2)
+                else if (duplex == 2)
                 {
                     SettingSub.ComboboxCollapsed(item[1] as ComboBoxItem);
                     SettingSub.ComboboxCollapsed(item[3] as ComboBoxItem);
@@ -366,44 +364,44 @@ namespace CynoBex
                 {
                     // A 56-unit horizontal line at y=8 inside a 20-high item gives a sample of
                     // each style.
-                    Line dd = LoadObject.LoadLine(
+                    Line line = LoadObject.LoadLine(
                           new Point(0, 8)
                         , new Vector(56, 0)
                         , brush
                         , 1);
-                    itm.Content = dd;
+                    itm.Content = line;
                     itm.Height = 20;
 
-                    DoubleCollection st = new DoubleCollection();
+                    DoubleCollection dashArray = new DoubleCollection();
                     // The dash array is attached before it is filled. Solid keeps it empty, so no
                     // dashes are drawn. Values are in multiples of stroke thickness, which is 1
                     // here.
-                    dd.StrokeDashArray = st;
+                    line.StrokeDashArray = dashArray;
                     if (itm.Name == IDashed)
                     {
-                        st.Add(18);
-                        st.Add(6);
+                        dashArray.Add(18);
+                        dashArray.Add(6);
                     }
                     else if (itm.Name == IDotted)
                     {
-                        st.Add(3);
-                        st.Add(3);
+                        dashArray.Add(3);
+                        dashArray.Add(3);
                     }
                     else if (itm.Name == IDotDashed)
                     {
-                        st.Add(9);
-                        st.Add(6);
-                        st.Add(3);
-                        st.Add(6);
+                        dashArray.Add(9);
+                        dashArray.Add(6);
+                        dashArray.Add(3);
+                        dashArray.Add(6);
                     }
                     else if (itm.Name == IDashDotDot)
                     {
-                        st.Add(9);
-                        st.Add(3);
-                        st.Add(3);
-                        st.Add(3);
-                        st.Add(3);
-                        st.Add(3);
+                        dashArray.Add(9);
+                        dashArray.Add(3);
+                        dashArray.Add(3);
+                        dashArray.Add(3);
+                        dashArray.Add(3);
+                        dashArray.Add(3);
                     }
                 }
             }

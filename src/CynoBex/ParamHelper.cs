@@ -160,16 +160,16 @@ namespace CynoBex
                 string text = MyCast.ToStr(tNum);
                 var box = (FrameworkElement)this.m_Window.FindName(UINames.TextBox(text));
                 box.Tag = tNum;
-                string[] constrainedList = PrintHelper.GetParameterInfoVelrotroCap(text);
+                string[] parameterInfo = PrintHelper.GetParameterInfoVelrotroCap(text);
                 // The capability array gives the type in item 0, the minimum in item 1, the
                 // maximum in item 2 and for integers the unit in item 3; for strings item 2 is the
                 // maximum length.
-                if (constrainedList[0] == "Integer")
+                if (parameterInfo[0] == "Integer")
                 {
                     if (box.GetType() == typeof(NumericCountBox))
                     {
                         NumericCountBox numbox = (box) as NumericCountBox;
-                        if ((constrainedList[3] == "microns") && (System.Globalization.RegionInfo.CurrentRegion.IsMetric == false))
+                        if ((parameterInfo[3] == "microns") && (System.Globalization.RegionInfo.CurrentRegion.IsMetric == false))
                         {
                             // The handler is removed before setting limits and value and added
                             // again afterwards, so loading values does not count as a user edit.
@@ -180,16 +180,16 @@ namespace CynoBex
                             // Driver limits are in microns; on non-metric systems the box shows
                             // them divided by 25.4 and rounded to two places, e.g. 25400 becomes
                             // 1000.00.
-                            numbox.Minimum = Math.Round(Cast.ToDouble(constrainedList[1]) / 25.4, 2);
-                            numbox.Maximum = Math.Round(Cast.ToDouble(constrainedList[2]) / 25.4, 2);
+                            numbox.Minimum = Math.Round(Cast.ToDouble(parameterInfo[1]) / 25.4, 2);
+                            numbox.Maximum = Math.Round(Cast.ToDouble(parameterInfo[2]) / 25.4, 2);
                             numbox.Value = Math.Round(this.m_SetData.ToDouble(tNum) / 25.4, 2);
                             numbox.ValueChanged += TextChanged_NumericCountBoxInch;
                         }
                         else
                         {
                             numbox.ValueChanged -= TextChanged_NumericCountBox;
-                            numbox.Minimum = Cast.ToDouble(constrainedList[1]);
-                            numbox.Maximum = Cast.ToDouble(constrainedList[2]);
+                            numbox.Minimum = Cast.ToDouble(parameterInfo[1]);
+                            numbox.Maximum = Cast.ToDouble(parameterInfo[2]);
                             numbox.Value = this.m_SetData.ToDouble(tNum);
                             numbox.ValueChanged += TextChanged_NumericCountBox;
                         }
@@ -198,17 +198,17 @@ namespace CynoBex
                     {
                         var slider = box as Slider;
                         slider.ValueChanged -= TextChanged_Slider;
-                        slider.Minimum = Cast.ToDouble(constrainedList[1]);
-                        slider.Maximum = Cast.ToDouble(constrainedList[2]);
+                        slider.Minimum = Cast.ToDouble(parameterInfo[1]);
+                        slider.Maximum = Cast.ToDouble(parameterInfo[2]);
                         slider.Value = this.m_SetData.ToDouble(tNum);
                         slider.ValueChanged += TextChanged_Slider;
                     }
                 }
-                else if (constrainedList[0] == "String")
+                else if (parameterInfo[0] == "String")
                 {
                     var textbox = box as TextBox;
                     textbox.TextChanged -= TextChanged_Text;
-                    textbox.MaxLength = Cast.ToU(constrainedList[2]);
+                    textbox.MaxLength = Cast.ToU(parameterInfo[2]);
                     textbox.Text = this.m_SetData.ToString(tNum);
                     textbox.TextChanged += TextChanged_Text;
                 }
@@ -550,7 +550,7 @@ namespace CynoBex
             var ImageCanvas = ui.FindName("ImageCanvas");
             var WaterCanvas = ui.FindName("WaterCanvas");
             var DriverSettingCombobox1 = ui.FindName("DriverSettingCombobox1");
-            var DriverSettionNextButton = ui.FindName("ApplyButton");
+            var ApplyButton = ui.FindName("ApplyButton");
 
             if (ImageCanvas != null)
                 (ImageCanvas as PreviewImage).Write(this.m_SetData, this.SetTable);
@@ -561,7 +561,7 @@ namespace CynoBex
             // Item 1 of the preset box stands for custom settings; any edit switches to it.
             if ((DriverSettingCombobox1 != null) && (checkSetting))
                 (DriverSettingCombobox1 as ComboBox).SelectedIndex = 1;   //Umstellen auf Custome settings
-            if ((DriverSettionNextButton != null) && (checkSetting)) (DriverSettionNextButton as Button).IsEnabled = true;
+            if ((ApplyButton != null) && (checkSetting)) (ApplyButton as Button).IsEnabled = true;
         }
 
         public void GetInputParam()

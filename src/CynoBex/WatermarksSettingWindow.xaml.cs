@@ -163,8 +163,8 @@ namespace CynoBex
 
             for (index = 0; index < box.Items.Count; index++)
             {
-                FontControl.TypefaceListItem user = box.Items[index] as FontControl.TypefaceListItem;
-                if(user.Content != null && user.ToString() == paramHelper.m_SetData.ToString(TextNum.PageWatermarkTextFontName))
+                FontControl.TypefaceListItem item = box.Items[index] as FontControl.TypefaceListItem;
+                if(item.Content != null && item.ToString() == paramHelper.m_SetData.ToString(TextNum.PageWatermarkTextFontName))
                 {
                     box.SelectedIndex = index;
                     return;

@@ -107,10 +107,10 @@ namespace CynoBex
                         // 追加
                         m_Watermark.Add(WatermarkCollection.Convert(paramHelper.m_SetData));
                         // リストボックスにも追加
-                        string m_Title = paramHelper.m_SetData.ToString(TextNum.PageWatermarkTextText);
-                        ListBoxItem list = new ListBoxItem();
-                        list.Content = m_Title;
-                        PageWatermarkTextTextBox.Items.Add(list);
+                        string title = paramHelper.m_SetData.ToString(TextNum.PageWatermarkTextText);
+                        ListBoxItem item = new ListBoxItem();
+                        item.Content = title;
+                        PageWatermarkTextTextBox.Items.Add(item);
                         // 一番下を選択する
                         PageWatermarkTextTextBox.SelectedIndex = PageWatermarkTextTextBox.Items.Count - 1;
                     }
@@ -139,8 +139,8 @@ namespace CynoBex
                     {
                         // 書き出し
                         m_Watermark[PageWatermarkTextTextBox.SelectedIndex - 1] = WatermarkCollection.Convert(paramHelper.m_SetData);
-                        ListBoxItem list = PageWatermarkTextTextBox.SelectedItem as ListBoxItem;
-                        list.Content = paramHelper.m_SetData.ToString(TextNum.PageWatermarkTextText);
+                        ListBoxItem item = PageWatermarkTextTextBox.SelectedItem as ListBoxItem;
+                        item.Content = paramHelper.m_SetData.ToString(TextNum.PageWatermarkTextText);
                         // 画像に反映
                         ShowWatermark();
                     }

@@ -20,31 +20,31 @@ namespace ErrorCheck
         /// <returns></returns>
         public static bool IsFind(CynoBex.ComboNum comboNum, CynoBex.WindowNum windowNum)
         {
-            KeyValuePair<CynoBex.ComboNum, CynoBex.WindowNum> combo = new KeyValuePair<CynoBex.ComboNum, CynoBex.WindowNum>(comboNum, windowNum);
+            KeyValuePair<CynoBex.ComboNum, CynoBex.WindowNum> pair = new KeyValuePair<CynoBex.ComboNum, CynoBex.WindowNum>(comboNum, windowNum);
             // Contains on a dictionary of pairs matches key and value together, so a control shown
             // on another window gives false.
-            return ComboBoxTable.Contains(combo);
+            return ComboBoxTable.Contains(pair);
         }
 
         public static bool IsFind(CynoBex.CheckNum checkNum, CynoBex.WindowNum windowNum)
         {
-            KeyValuePair<CynoBex.CheckNum, CynoBex.WindowNum> combo = new KeyValuePair<CynoBex.CheckNum, CynoBex.WindowNum>(checkNum, windowNum);
-            return CheckBoxTable.Contains(combo);
+            KeyValuePair<CynoBex.CheckNum, CynoBex.WindowNum> pair = new KeyValuePair<CynoBex.CheckNum, CynoBex.WindowNum>(checkNum, windowNum);
+            return CheckBoxTable.Contains(pair);
         }
 
         public static bool IsFind(CynoBex.RadioNum radioNum, CynoBex.WindowNum windowNum)
         {
-            KeyValuePair<CynoBex.RadioNum, CynoBex.WindowNum> combo = new KeyValuePair<CynoBex.RadioNum, CynoBex.WindowNum>(radioNum, windowNum);
-            return RadioButtonTable.Contains(combo);
+            KeyValuePair<CynoBex.RadioNum, CynoBex.WindowNum> pair = new KeyValuePair<CynoBex.RadioNum, CynoBex.WindowNum>(radioNum, windowNum);
+            return RadioButtonTable.Contains(pair);
         }
 
         public static bool IsFind(CynoBex.TextNum textNum, CynoBex.WindowNum windowNum)
         {
-            KeyValuePair<CynoBex.TextNum, CynoBex.WindowNum> combo = new KeyValuePair<CynoBex.TextNum, CynoBex.WindowNum>(textNum, windowNum);
+            KeyValuePair<CynoBex.TextNum, CynoBex.WindowNum> pair = new KeyValuePair<CynoBex.TextNum, CynoBex.WindowNum>(textNum, windowNum);
             // A dictionary holds one window per key, so the gutter's second window is kept in a
             // second table.
-            if (TextBoxTable.Contains(combo)) return true;
-            if (TextBoxTable2.Contains(combo)) return true;
+            if (TextBoxTable.Contains(pair)) return true;
+            if (TextBoxTable2.Contains(pair)) return true;
 
             return false;
         }

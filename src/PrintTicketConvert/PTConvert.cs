@@ -33,10 +33,10 @@ namespace PrintTicketConvert
         /// Parse starts copying ticket markup only after an element with exactly this qualified
         /// name, so the "dsd" prefix must match what SettingToString writes.
         /// </summary>
-        private const string main = @"dsd:PrinterSetting";
-        private const string ext1 = @"Extension";
-        private const string ext2 = @"SettingName";
-        private const string ext3 = @"dsd:Settings";
+        private const string printerSettingElement = @"dsd:PrinterSetting";
+        private const string extensionElement = @"Extension";
+        private const string settingNameElement = @"SettingName";
+        private const string settingsElement = @"dsd:Settings";
         /// <summary>
         /// Parse sets IsData only when the root carries this attribute with the value "1", which
         /// SettingToString always writes.
@@ -252,81 +252,81 @@ namespace PrintTicketConvert
             SaveToPT(printHelper, settingData);
             Stream stm = printHelper.ticket.GetReadStream();
 
-            StringBuilder replaceName = new StringBuilder();
+            StringBuilder outputData = new StringBuilder();
 
-            string main2 = @"dsd:Property ";
+            string propertyElement = @"dsd:Property ";
             // When the ticket gives no stream the method returns an empty string, not a partial
             // document.
             if (stm != null)
             {
-                replaceName.Append(header);
-                replaceName.Append(@"<dsd:PrinterSetting dsd:Version=""1"" " + new XAttribute(XNamespace.Xmlns + "dsd", "http://schemas.printer-vendor.example/print/2017/08/v4_pcl6/DeviceSettings") + ">");
+                outputData.Append(header);
+                outputData.Append(@"<dsd:PrinterSetting dsd:Version=""1"" " + new XAttribute(XNamespace.Xmlns + "dsd", "http://schemas.printer-vendor.example/print/2017/08/v4_pcl6/DeviceSettings") + ">");
                 // Ticket markup goes inside the root ahead of Extension and Settings; Parse stops
                 // copying markup when it meets Extension.
-                replaceName.Append(CreateXMLData(stm));
+                outputData.Append(CreateXMLData(stm));
 
-                replaceName.Append(@"<Extension>");
-                replaceName.Append(@"<SettingName>");
-                replaceName.Append(SecurityElement.Escape(settingData.Name));
-                replaceName.Append(@"</SettingName>");
-                replaceName.Append(@"</Extension>");
+                outputData.Append(@"<Extension>");
+                outputData.Append(@"<SettingName>");
+                outputData.Append(SecurityElement.Escape(settingData.Name));
+                outputData.Append(@"</SettingName>");
+                outputData.Append(@"</Extension>");
 
-                replaceName.Append(@"<dsd:Settings>");
+                outputData.Append(@"<dsd:Settings>");
 
                 // A tray count of 0 is left out, so a preset saved with 0 has no TrayCount entry.
                 if (settingData.TrayCount != 0)
                 {
-                    replaceName.Append(@"<" + main2 + @" Name = ""TrayCount"">");
-                    replaceName.Append(@"<int>");
-                    replaceName.Append(settingData.TrayCount);
-                    replaceName.Append(@"</int>");
-                    replaceName.Append(@"</" + main2 + ">");
+                    outputData.Append(@"<" + propertyElement + @" Name = ""TrayCount"">");
+                    outputData.Append(@"<int>");
+                    outputData.Append(settingData.TrayCount);
+                    outputData.Append(@"</int>");
+                    outputData.Append(@"</" + propertyElement + ">");
                 }
                 // Option entries are written only for a non-null value other than "UnSupport".
                 if ((settingData.A3A4 != "UnSupport") && (settingData.A3A4 != null))
                 {
-                    replaceName.Append(@"<" + main2 + @" Name = ""OKOptionA3A4"">");
-                    replaceName.Append(@"<dsd:Bool>");
-                    replaceName.Append(settingData.A3A4);
-                    replaceName.Append(@"</dsd:Bool>");
-                    replaceName.Append(@"</" + main2 + ">");
+                    outputData.Append(@"<" + propertyElement + @" Name = ""OKOptionA3A4"">");
+                    outputData.Append(@"<dsd:Bool>");
+                    outputData.Append(settingData.A3A4);
+                    outputData.Append(@"</dsd:Bool>");
+                    outputData.Append(@"</" + propertyElement + ">");
                 }
 
                 if ((settingData.Duplex != "UnSupport") && (settingData.Duplex != null))
                 {
-                    replaceName.Append(@"<" + main2 + @" Name = ""OKOptionDuplex"">");
-                    replaceName.Append(@"<dsd:Bool>");
-                    replaceName.Append(settingData.Duplex);
-                    replaceName.Append(@"</dsd:Bool>");
-                    replaceName.Append(@"</" + main2 + ">");
+                    outputData.Append(@"<" + propertyElement + @" Name = ""OKOptionDuplex"">");
+                    outputData.Append(@"<dsd:Bool>");
+                    outputData.Append(settingData.Duplex);
+                    outputData.Append(@"</dsd:Bool>");
+                    outputData.Append(@"</" + propertyElement + ">");
                 }
 
                 if ((settingData.ColorPrintSupport != "UnSupport") && (settingData.ColorPrintSupport != null))
                 {
-                    replaceName.Append(@"<" + main2 + @" Name = ""OKOptionColorPrintSupport"">");
-                    replaceName.Append(@"<dsd:Bool>");
-                    replaceName.Append(settingData.ColorPrintSupport);
-                    replaceName.Append(@"</dsd:Bool>");
-                    replaceName.Append(@"</" + main2 + ">");
+                    outputData.Append(@"<" + propertyElement + @" Name = ""OKOptionColorPrintSupport"">");
+                    outputData.Append(@"<dsd:Bool>");
+                    outputData.Append(settingData.ColorPrintSupport);
+                    outputData.Append(@"</dsd:Bool>");
+                    outputData.Append(@"</" + propertyElement + ">");
                 }
 
                 if ((settingData.Quality != "UnSupport") && (settingData.Quality != null))
                 {
-                    replaceName.Append(@"<" + main2 + @" Name = ""OKOption1200DPISupport"">");
-                    replaceName.Append(@"<dsd:Bool>");
-                    replaceName.Append(settingData.Quality);
-                    replaceName.Append(@"</dsd:Bool>");
-                    replaceName.Append(@"</" + main2 + ">");
+                    outputData.Append(@"<" + propertyElement + @" Name = ""OKOption1200DPISupport"">");
+                    outputData.Append(@"<dsd:Bool>");
+                    outputData.Append(settingData.Quality);
+                    outputData.Append(@"</dsd:Bool>");
+                    outputData.Append(@"</" + propertyElement + ">");
                 }
 
-                replaceName.Append(@"</dsd:Settings>");
-                replaceName.Append(@"</dsd:PrinterSetting>");
+                outputData.Append(@"</dsd:Settings>");
+                outputData.Append(@"</dsd:PrinterSetting>");
 
                 // The stream is closed only on this path; a null stream needs no close.
                 stm.Close();
             }
 
-            return replaceName.ToString();
+            return outputData.ToString();
         }
 
         /// <summary>
@@ -502,7 +502,7 @@ namespace PrintTicketConvert
                     switch (reader.NodeType)
                     {
                         case XmlNodeType.Element:
-                            if (reader.Name == main)
+                            if (reader.Name == printerSettingElement)
                             {
                                 start = true;
 
@@ -521,19 +521,19 @@ namespace PrintTicketConvert
                                     while (reader.MoveToNextAttribute());
                                 }
                             }
-                            else if (reader.Name == ext1)
+                            else if (reader.Name == extensionElement)
                             {
                                 // Extension ends copying, so its closing tag and every later
                                 // element stay out of the ticket.
                                 start = false;
                             }
-                            else if (reader.Name == ext2)
+                            else if (reader.Name == settingNameElement)
                             {
                                 // The next text node is taken as the setting name, then the flag
                                 // is cleared.
                                 setting = true;
                             }
-                            else if (reader.Name == ext3)
+                            else if (reader.Name == settingsElement)
                             {
                                 deviceStart = true;
                             }
@@ -595,7 +595,7 @@ namespace PrintTicketConvert
                                 outputData.Append(reader.Name);
                                 outputData.Append(@">");
                             }
-                            else if (deviceStart && reader.Name == ext3)
+                            else if (deviceStart && reader.Name == settingsElement)
                             {
                                 deviceStart = false;
                             }
@@ -646,7 +646,7 @@ namespace PrintTicketConvert
         public static void WriteStream(ref Stream stream, string str)
         {
             // Writes UTF-8 bytes with no byte order mark at the stream's current position.
-            byte[] data = System.Text.Encoding.UTF8.GetBytes(str.ToString());
+            byte[] data = System.Text.Encoding.UTF8.GetBytes(str);
             stream.Write(data, 0, data.Length);
         }
         #endregion
