@@ -336,7 +336,7 @@ namespace CynoBex
                 }
                 else
                 {
-                    printerExtensionEventArgs.Request.Cancel(1, "The user canceled the operation.");
+                    printerExtensionEventArgs.Request.Cancel((int)HRESULT.S_FALSE, "The user canceled the operation.");
                 }
                 requestCompleted = true;
             }
@@ -345,7 +345,7 @@ namespace CynoBex
 
         private void CancelRequestAndCloseWindow()
         {
-            printerExtensionEventArgs.Request.Cancel(1, "User canceled the operation");
+            printerExtensionEventArgs.Request.Cancel((int)HRESULT.S_FALSE, "User canceled the operation");
             // The flag is set before CloseWindow so that the Closing handler does not cancel the
             // request a second time.
             requestCompleted = true;

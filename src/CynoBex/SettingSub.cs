@@ -11,9 +11,9 @@ namespace CynoBex
         // 設定可能な収集数
         //-----------------------------
         public const int MaxSettingCount  = 16;
-        /// <summary>
-        /// 31 likely leaves room for a terminator in a 32-slot buffer; this is not used here.
-        /// </summary>
+        //-----------------------------
+        // 設定名の最大文字数
+        //-----------------------------
         public const int MaxSettingNameLength = 31;
         //-------------------------------------
         // コンボボックスとチェックボックスの

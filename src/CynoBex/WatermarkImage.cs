@@ -57,7 +57,7 @@ namespace CynoBex {
 
 			items.Clear();
 
-			if (string.IsNullOrEmpty(data.ToString(TextNum.PageWatermarkTextText)) || data.ToDouble(TextNum.PageWatermarkTextFontSize) <= 0 || data.ToDouble(TextNum.PageWatermarkTextAngle) < -180 || WatermarkImage.CanvasSize < data.ToDouble(TextNum.PageWatermarkTextAngle)) {
+			if (string.IsNullOrEmpty(data.ToString(TextNum.PageWatermarkTextText)) || data.ToDouble(TextNum.PageWatermarkTextFontSize) <= 0 || data.ToDouble(TextNum.PageWatermarkTextAngle) < -180 || 180 < data.ToDouble(TextNum.PageWatermarkTextAngle)) {
 				this.WriteClear(data, settingTable);
 				return;
 			}

@@ -40,7 +40,7 @@ namespace CynoBex
                         return;
                     }
                     // Names may be at most 31 characters.
-                    if (this.SettingNameTextBox.Text.Length > 31)
+                    if (this.SettingNameTextBox.Text.Length > SettingSub.MaxSettingNameLength)
                     {
                         LoadWindow.LoadError(CynoBex.Properties.Resources.DriverSettingsError4);
                         return;
