@@ -96,10 +96,9 @@ namespace CynoBex
                             ticketStream.Close();
                             this.m_ParamHelper.PrintHelper.Reset();
                             SettingData setData = PrintTicketConvert.PTConvert.LoadFromPT(this.m_ParamHelper.PrintHelper);
-                            bool flag = setData.IsDeviceData(setData);
                             // Settings that carry no device data get the current printer's device
                             // data attached, so every stored set holds some.
-                            if (!flag)
+                            if (!setData.IsDeviceData(setData))
                             {
                                 setData.AddNowDeviceData(setData, this.m_PropertyBag);
                             }
@@ -230,7 +229,7 @@ namespace CynoBex
             int index = name.LastIndexOf('(');
             int closeIndex = name.LastIndexOf(')');
             int number;
-            if ((((length > 3) && (index > 0)) && (closeIndex > index)) && int.TryParse(name.Substring(index + 1, (closeIndex - index) - 1), out number))
+            if (length > 3 && index > 0 && closeIndex > index && int.TryParse(name.Substring(index + 1, closeIndex - index - 1), out number))
             {
                 // Everything from the last "(" onward is dropped, so any text after the ")" is
                 // lost as well.

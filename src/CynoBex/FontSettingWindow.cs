@@ -40,24 +40,19 @@ namespace CynoBex
         {
             Button button = (Button)sender;
             string name = button.Name;
-            if (!(name == "DefaultButton"))
-            {
-                if (name != "OkButton")
-                {
-                    return;
-                }
-            }
-            else
+            if (name == "DefaultButton")
             {
                 // Only the working copy is reset; the change is kept only if OK is pressed
                 // afterward.
                 this.paramHelper.SetStanderdSetting(0);
-                return;
             }
-            // Copies the edited values back before closing, so Cancel discards every change.
-            this.paramHelper.CopyChangeData();
-            base.DialogResult = true;
-            base.CloseWindow();
+            else if (name == "OkButton")
+            {
+                // Copies the edited values back before closing, so Cancel discards every change.
+                this.paramHelper.CopyChangeData();
+                base.DialogResult = true;
+                base.CloseWindow();
+            }
         }
 
         /// <summary>

@@ -51,7 +51,7 @@ namespace CynoBex
                 ComboBoxItem cbi = comboBox.Items[i] as ComboBoxItem;
                 // Key form is feature_option, e.g. PageMediaSize_ISOA4 when the box's feature is
                 // PageMediaSize.
-                string p = LoadStr(feature + "_" + cbi.Name.ToString());
+                string p = LoadStr(feature + "_" + cbi.Name);
 
                 if (!string.IsNullOrEmpty(p))
                 {
@@ -71,7 +71,7 @@ namespace CynoBex
             {
                 // Only the first item named CustomMediaSize is hidden, then the loop ends; a list
                 // without it is left as is.
-                if (((ComboBoxItem)comboBox.Items[i]).Name.ToString() == "CustomMediaSize")
+                if (((ComboBoxItem)comboBox.Items[i]).Name == "CustomMediaSize")
                 {
                     ((ComboBoxItem)comboBox.Items[i]).IsEnabled = false;
                     ((ComboBoxItem)comboBox.Items[i]).Visibility = Visibility.Collapsed;

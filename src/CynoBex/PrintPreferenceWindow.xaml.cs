@@ -387,7 +387,7 @@ namespace CynoBex
         }
 
 
-        private void PrintTicketCommitCompleted(object sender, Microsoft.Samples.Printing.PrinterExtension.Types.PrintSchemaAsyncOperationEventArgs e)
+        private void PrintTicketCommitCompleted(object sender, PrintSchemaAsyncOperationEventArgs e)
         {
             // After Apply the window stays open, and clearing the gate lets the user press OK,
             // Apply or Cancel again. After OK the request is completed and the window closes.
@@ -822,7 +822,6 @@ namespace CynoBex
         /// </summary>
         public bool DataReflection(string loadData, string nowData)
         {
-            bool bAns = true;
             if ((loadData == "True") &&
                 (nowData == "False" || nowData == "UnSupport"))
             {
@@ -832,7 +831,7 @@ namespace CynoBex
             {
                 return false;
             }
-            return bAns;
+            return true;
         }
 
 

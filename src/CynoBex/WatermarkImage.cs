@@ -356,7 +356,7 @@ namespace CynoBex {
 			if (null != fonts) {
 				foreach (Typeface typeface in fonts) {
 					var item = new FontControl.TypefaceListItem(typeface);
-					if (null != item.UniqueName && item.UniqueName.ToString() == fontName) {
+					if (null != item.UniqueName && item.UniqueName == fontName) {
 						result = typeface;
 						break;
 					}

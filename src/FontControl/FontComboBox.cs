@@ -76,7 +76,6 @@ namespace FontControl
                     }
                 }
             }
-            return;
         }
 
         /// <summary>
