@@ -151,8 +151,8 @@ namespace CynoBex
 
         public static SettingData GetSettingData(int index, SettingData settingData, SettingList settingList)
         {
-            // Index 0 and index 2 both return list entry 0. Index 1 and negative indexes return
-            // the given settingData. Index n greater than 1 returns entry n-1.
+            // Index 0 returns list entry 0. Index 1 and negative indexes return the given
+            // settingData. Index n greater than 1 returns entry n-1.
             if (index == 0)
             {
                 return settingList[0];
