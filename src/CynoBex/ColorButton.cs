@@ -41,7 +41,7 @@ namespace CynoBex
             Content = m_Sample;
         }
 
-        public void Initalize(IPrinterPropertyBag propertyBag, string color)
+        public void Initialize(IPrinterPropertyBag propertyBag, string color)
         {
             m_PropertyBag = propertyBag;
             if (!string.IsNullOrEmpty(color))

@@ -24,7 +24,7 @@ namespace CynoBex
 
             // Runs after InitializeComponent because the colour button exists only once the XAML
             // is loaded; it starts from the copy's crop-mark colour, not the caller's.
-            this.CropMarksColorButton.Initalize(userPropertyBag, paramHelper.m_SetData.ToString(TextNum.PagePosterCropMarksColor));
+            this.CropMarksColorButton.Initialize(userPropertyBag, paramHelper.m_SetData.ToString(TextNum.PagePosterCropMarksColor));
 
             // Filling the controls from the copy needs them created, so this must follow
             // InitializeComponent.

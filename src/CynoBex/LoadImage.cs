@@ -55,7 +55,7 @@ namespace CynoBex
         /// The flip-edge picture of two-sided printing; side is the edge number of the binding
         /// (1 left, 2 top, 3 right, 4 bottom).
         /// </summary>
-        public static Image LoadbBindImage(int side, Point point, Vector size)
+        public static Image LoadBindImage(int side, Point point, Vector size)
         {
             return LoadPosition(string.Format(I_BIND, Cast.ToString(side)), point, size);
         }

@@ -534,12 +534,12 @@ namespace CynoBex
                     {
                         if (kakudebind == 3)
                         {
-                            ui.Add(LoadImage.LoadbBindImage(3, corner + new Vector(miniSize, -plus), new Vector(miniSize, paperSize.Y + plus)));
+                            ui.Add(LoadImage.LoadBindImage(3, corner + new Vector(miniSize, -plus), new Vector(miniSize, paperSize.Y + plus)));
                             ui.Add(LoadObject.LoadCanvas(corner + new Vector(miniSize - shade, 0), new Vector(shade, paperSize.Y), CL_DuplexShade));
                         }
                         else
                         {
-                            ui.Add(LoadImage.LoadbBindImage(1, corner + new Vector(paperSize.X - miniSize * 2 - boundWidth, -plus), new Vector(miniSize, paperSize.Y + plus)));
+                            ui.Add(LoadImage.LoadBindImage(1, corner + new Vector(paperSize.X - miniSize * 2 - boundWidth, -plus), new Vector(miniSize, paperSize.Y + plus)));
                             ui.Add(LoadObject.LoadCanvas(corner + new Vector(paperSize.X - miniSize - boundWidth, 0), new Vector(shade, paperSize.Y), CL_DuplexShade));
                         }
                     }
@@ -547,12 +547,12 @@ namespace CynoBex
                     {
                         if (kakudebind == 4)
                         {
-                            ui.Add(LoadImage.LoadbBindImage(4, corner + new Vector(0, miniSize), new Vector(paperSize.X + plus, miniSize)));
+                            ui.Add(LoadImage.LoadBindImage(4, corner + new Vector(0, miniSize), new Vector(paperSize.X + plus, miniSize)));
                             ui.Add(LoadObject.LoadCanvas(corner + new Vector(0, miniSize - shade), new Vector(paperSize.X, shade), CL_DuplexShade));
                         }
                         else
                         {
-                            ui.Add(LoadImage.LoadbBindImage(2, corner + new Vector(0, paperSize.Y - miniSize * 2 - boundWidth), new Vector(paperSize.X + plus, miniSize)));
+                            ui.Add(LoadImage.LoadBindImage(2, corner + new Vector(0, paperSize.Y - miniSize * 2 - boundWidth), new Vector(paperSize.X + plus, miniSize)));
                             ui.Add(LoadObject.LoadCanvas(corner + new Vector(0, paperSize.Y - miniSize - boundWidth), new Vector(paperSize.X, shade), CL_DuplexShade));
                         }
                     }

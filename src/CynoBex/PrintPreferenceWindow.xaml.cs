@@ -755,7 +755,7 @@ namespace CynoBex
         /// Returns the position of the first setting whose Name equals the item text. If no name
         /// matches, it returns settingList.Count.
         /// </summary>
-        public int getPreSerectedIndex(SettingList settingList, Object preSelectedItem)
+        public int getPreSelectedIndex(SettingList settingList, Object preSelectedItem)
         {
             int settingNum = 0;
             ComboBoxItem cbItem = preSelectedItem as ComboBoxItem;

@@ -52,7 +52,7 @@ namespace CynoBex
 				string path = Environment.CurrentDirectory;
 
 				//プリンタ固有画像のロード
-				string outputImageFile = QueuePB.GetPrnterImage(m_PropertyBag, m_DriverName, trayCount);
+				string outputImageFile = QueuePB.GetPrinterImage(m_PropertyBag, m_DriverName, trayCount);
 				string[] imageArea = QueuePB.GetImageArea(m_PropertyBag, outputImageFile);
 				ZipArchive zipArchive = null;
 				Stream stream = null;

@@ -49,7 +49,7 @@ namespace CynoBex
         //-----------------------------
         // 固有画像が無ければnull (既定の画像を使う).
         //-----------------------------
-        public static string GetPrnterImage(IPrinterPropertyBag propertyBag, string driverName, int trayCount)
+        public static string GetPrinterImage(IPrinterPropertyBag propertyBag, string driverName, int trayCount)
         {
             return PropertyBagCommon.GetString(propertyBag, PrinterImage);
         }

@@ -57,7 +57,7 @@ namespace CynoBex
             InitializeComponent();
 
             // 色選択コントロールの設定
-            WatermarkColorButton.Initalize(userPropertyBag, paramHelper.m_SetData.ToString(TextNum.PageWatermarkTextFontColor));
+            WatermarkColorButton.Initialize(userPropertyBag, paramHelper.m_SetData.ToString(TextNum.PageWatermarkTextFontColor));
 
             // ウインドウ番号の設定
             this.windowNum = WindowNum.WatermarksSettingWindow;
